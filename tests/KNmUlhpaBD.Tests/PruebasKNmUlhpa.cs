@@ -13,7 +13,7 @@ namespace KNmUlhpaBD.Tests
     // contra el servidor de aplicaciones de reemplazo abierto en un puerto libre.
     public class PruebasKNmUlhpa : IDisposable
     {
-        private readonly string puerto;
+        private readonly int puerto;
         private ServiceHost host;
         private readonly KNmUlhpa cliente;
         private object datos;
@@ -24,9 +24,9 @@ namespace KNmUlhpaBD.Tests
         {
             TcpListener libre = new TcpListener(IPAddress.Loopback, 0);
             libre.Start();
-            puerto = ((IPEndPoint)libre.LocalEndpoint).Port.ToString();
+            puerto = ((IPEndPoint)libre.LocalEndpoint).Port;
             libre.Stop();
-            host = Servidor.Abrir(int.Parse(puerto), "Empleados", "Nomina");
+            host = Servidor.Abrir(puerto, "Empleados", "Nomina");
             cliente = Conectar();
             Assert.Equal(0, cliente.ProgramLogin(new object[] { "admin", "clave" }, out datos, out error));
         }
@@ -40,14 +40,14 @@ namespace KNmUlhpaBD.Tests
         private KNmUlhpa Conectar()
         {
             KNmUlhpa nuevo = new KNmUlhpa();
-            nuevo.Set_Appserver("localhost", puerto);
+            nuevo.Set_Appserver("localhost", puerto.ToString());
             return nuevo;
         }
 
         private void ReiniciarServidor()
         {
             host.Close();
-            host = Servidor.Abrir(int.Parse(puerto), "Empleados", "Nomina");
+            host = Servidor.Abrir(puerto, "Empleados", "Nomina");
         }
 
         [Fact]
