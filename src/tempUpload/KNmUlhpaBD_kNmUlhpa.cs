@@ -74,14 +74,10 @@ namespace KNmUlhpaBD
                 else
                     return response;
             }
-            catch (TimeoutException)
+            catch (TimeoutException Ex)
             {
                 InicializaServer();
-                object response = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (response == null)
-                    return DBNull.Value;
-                else
-                    return response;
+                throw new COMException(Ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -517,18 +513,10 @@ namespace KNmUlhpaBD
                 pDataOUT = pDataOU2;
                 return s;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 InicializaServer();
-
-                object[] pDataIN2 = (object[])pDataIN;
-                object[] pDataOU2;
-                int s;
-
-                s = com.EjecutarSQL(pDataIN2, out pDataOU2, out pStError);
-
-                pDataOUT = pDataOU2;
-                return s;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

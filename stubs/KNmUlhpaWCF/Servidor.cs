@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using System.ServiceModel;
+using System.Threading;
 using KNmUlhpaBD.ServiceReference;
 
 namespace KNmUlhpaWCF
@@ -11,6 +12,8 @@ namespace KNmUlhpaWCF
     public class Servidor : IKNmUlhpaWCF
     {
         private static string[] proveedores = new string[0];
+        // Lo que tarda el servidor en aplicar cambios y en ejecutar SQL.
+        public static TimeSpan Demora = TimeSpan.Zero;
         private string usuario = null;
         private object empresa = null;
 
@@ -47,6 +50,7 @@ namespace KNmUlhpaWCF
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             Verificar(ProviderName);
+            Thread.Sleep(Demora);
             ErrorCount = 0;
             return null;
         }
@@ -149,6 +153,7 @@ namespace KNmUlhpaWCF
                 pStError = "La sentencia SQL está vacía";
                 return 1;
             }
+            Thread.Sleep(Demora);
             pDataOUT = new object[] { sentencia };
             pStError = "";
             return 0;

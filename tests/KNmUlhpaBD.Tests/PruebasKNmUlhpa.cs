@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KNmUlhpaBD;
@@ -35,6 +36,7 @@ namespace KNmUlhpaBD.Tests
         {
             cliente.Dispose();
             host.Close();
+            Servidor.Demora = TimeSpan.Zero;
         }
 
         private KNmUlhpa Conectar()
@@ -42,6 +44,14 @@ namespace KNmUlhpaBD.Tests
             KNmUlhpa nuevo = new KNmUlhpa();
             nuevo.Set_Appserver("localhost", puerto.ToString());
             return nuevo;
+        }
+
+        // El servidor tarda 2 s y el canal del cliente espera 1 s.
+        private void AgotarTiempo()
+        {
+            Servidor.Demora = TimeSpan.FromSeconds(2);
+            object canal = typeof(KNmUlhpa).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cliente);
+            ((IContextChannel)canal).OperationTimeout = TimeSpan.FromSeconds(1);
         }
 
         private void ReiniciarServidor()
@@ -80,6 +90,8 @@ namespace KNmUlhpaBD.Tests
             int errores;
             Assert.Same(DBNull.Value, cliente.AS_ApplyUpdates("Empleados", "delta", 0, out errores, ref ownerData));
             Assert.Equal(0, errores);
+            AgotarTiempo();
+            Assert.Throws<COMException>(() => cliente.AS_ApplyUpdates("Empleados", "delta", 0, out errores, ref ownerData));
         }
 
         [Fact]
@@ -114,6 +126,8 @@ namespace KNmUlhpaBD.Tests
             Assert.Equal(new object[] { "select 1" }, (object[])datos);
             Assert.Equal(1, cliente.EjecutarSQL(new object[] { "" }, out datos, out error));
             Assert.Equal("La sentencia SQL está vacía", error);
+            AgotarTiempo();
+            Assert.Throws<COMException>(() => cliente.EjecutarSQL(new object[] { "update nomina" }, out datos, out error));
         }
 
         [Fact]
@@ -146,7 +160,10 @@ namespace KNmUlhpaBD.Tests
             object parametros = "p";
             ReiniciarServidor();
             Assert.Equal("Empleados|select|p", cliente.AS_GetRecords("Empleados", -1, out registros, 0, "select", ref parametros, ref ownerData));
+            // En Mono la conexión caída llega como TimeoutException: EjecutarSQL no reenvía la sentencia,
+            // pero reconecta e ingresa de nuevo, y la siguiente llamada funciona.
             ReiniciarServidor();
+            Assert.Throws<COMException>(() => cliente.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
             Assert.Equal(0, cliente.EjecutarSQL(new object[] { "select 1" }, out datos, out error));
         }
 
