@@ -66,6 +66,8 @@ namespace KNmUlhpaBD.Tests
             Assert.Equal(new object[] { "admin" }, (object[])datos);
             Assert.Equal(1, Conectar().ProgramLogin(new object[] { "admin", "" }, out datos, out error));
             Assert.Equal("Usuario o clave no válidos", error);
+            ReiniciarServidor();
+            Assert.Equal(1, cliente.ProgramLogin(new object[] { "admin", "clave" }, out datos, out error));
         }
 
         [Fact]
