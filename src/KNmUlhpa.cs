@@ -286,9 +286,8 @@ namespace KNmUlhpaBD
             try
             {
                 g_data_in = p_data_in;
-                object[] p_data_in2 = (object[])p_data_in;
                 object[] p_data_out2;
-                int s = com.ProgramLogin(p_data_in2, out p_data_out2, out p_txtError);
+                int s = com.ProgramLogin((object[])p_data_in, out p_data_out2, out p_txtError);
                 p_data_out = p_data_out2;
                 return s;
             }
@@ -333,9 +332,9 @@ namespace KNmUlhpaBD
             try
             {
                 object[] pDataOUT2;
-                int sA = com.Generic(parametros, out pDataOUT2);
+                int s = com.Generic(parametros, out pDataOUT2);
                 pDataOUT = pDataOUT2;
-                return sA;
+                return s;
             }
             catch (FaultException ex)
             {
@@ -407,9 +406,8 @@ namespace KNmUlhpaBD
         {
             try
             {
-                object[] pArrPrograma2 = (object[])pArrPrograma;
                 object[] pDataOUT2;
-                com.BuscarPathProgramaArreglo(pArrPrograma2, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
                 pDataOUT = pDataOUT2;
             }
             catch (FaultException ex)
@@ -434,9 +432,7 @@ namespace KNmUlhpaBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
-                int s = com.GenerarRMT(pDataIN2);
-                return s;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -460,8 +456,7 @@ namespace KNmUlhpaBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
-                com.AsignaEmpresa(pDataIN2);
+                com.AsignaEmpresa((object[])pDataIN);
 
             }
             catch (FaultException ex)
@@ -487,11 +482,8 @@ namespace KNmUlhpaBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
                 object[] pDataOU2;
-                int s;
-
-                s = com.EjecutarSQL(pDataIN2, out pDataOU2, out pStError);
+                int s = com.EjecutarSQL((object[])pDataIN, out pDataOU2, out pStError);
 
                 pDataOUT = pDataOU2;
                 return s;
@@ -504,11 +496,8 @@ namespace KNmUlhpaBD
             {
                 InicializaServer();
 
-                object[] pDataIN2 = (object[])pDataIN;
                 object[] pDataOU2;
-                int s;
-
-                s = com.EjecutarSQL(pDataIN2, out pDataOU2, out pStError);
+                int s = com.EjecutarSQL((object[])pDataIN, out pDataOU2, out pStError);
 
                 pDataOUT = pDataOU2;
                 return s;
