@@ -528,10 +528,10 @@ namespace KNmUlhpaBD
         {
             if (this.com != null)
             {
-                if (((System.ServiceModel.IClientChannel)(this.com)).State == System.ServiceModel.CommunicationState.Faulted)
-                    ((System.ServiceModel.IClientChannel)(this.com)).Abort();
+                if (((IClientChannel)com).State == CommunicationState.Faulted)
+                    ((IClientChannel)com).Abort();
                 else
-                    ((System.ServiceModel.ICommunicationObject)((System.ServiceModel.IClientChannel)(this.com))).Close();
+                    ((IClientChannel)com).Close();
 
             }
         }
