@@ -95,7 +95,7 @@ namespace KNmUlhpaBD
                 Params = "";
 
             object[] parametros;
-            if ((Params is object[]) && !(Params is DBNull))
+            if (Params is object[])
                 parametros = (object[])Params;
             else
             {
